@@ -38,6 +38,7 @@ public class UIManager : MonoBehaviour
     {
 	    this.game = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
         this.gameData = GameObject.FindGameObjectWithTag("GameData").GetComponent<GameData>();
+        this.InitUI();
 	}
 
     /// <summary>
