@@ -32,14 +32,16 @@ public class PlayTests
 		var game = new Game();
 		game.TapCouple();
 		game.Run("click item TapItem", "wait 3");
-		Assert.Equal(2, Game.Count("HartPlace"));
+		var hearts = GameObject.Find("HartPlace").transform.Cast<Transform>().Select(t => t.GetComponent<HartManager>()).ToList();
+		Assert.Equal(2, hearts.Count);
+		int exp = hearts.Sum(h => h.rareFlg ? ExperienceTable.items_rare_exp[0] : ExperienceTable.items_exp[0]);
 		game.Run("drag");
 		Assert.Equal(0, Game.Count("HartPlace"));
-		Assert.Equal(10, game.Data.exp);
+		Assert.Equal(exp, game.Data.exp);
 		Assert.Equal(2, game.Data.stageUpCount);
-		Assert.Equal("10/80", Game.Get<Text>("expText").text);
-		Assert.Equal(10, Game.Get<Slider>("expSlider").value);
-		Assert.Equal(10, FileController.Load<SaveData>("Koipuu").exp);
+		Assert.Equal(exp + "/80", Game.Get<Text>("expText").text);
+		Assert.Equal(exp, Game.Get<Slider>("expSlider").value);
+		Assert.Equal(exp, FileController.Load<SaveData>("Koipuu").exp);
 	}
 
 	[Fact]

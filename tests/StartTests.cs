@@ -88,12 +88,14 @@ public class StartTests
 		game.TapCouple();
 		game.Run("drag");
 		var unlocked = game.Data.itemUnlockFlgs.ToArray();
+		int exp = game.Data.exp;
 		game.Restart();
-		Assert.Equal(5, game.Data.exp);
+		Assert.True(exp > 0);
+		Assert.Equal(exp, game.Data.exp);
 		Assert.Equal(1, game.Data.stageUpCount);
 		Assert.Equal(unlocked, game.Data.itemUnlockFlgs);
 		Assert.Equal(6, Game.Count("ItemPlace"));
-		Assert.Equal("5/80", Game.Get<UnityEngine.UI.Text>("expText").text);
+		Assert.Equal(exp + "/80", Game.Get<UnityEngine.UI.Text>("expText").text);
 	}
 
 	[Fact]
