@@ -299,6 +299,10 @@ public class Host
 		zukan.tabs_couple = Art("Zukan/tab/couple_on", "Zukan/tab/couple_off");
 		zukan.tabs_saionji = Art("Zukan/tab/saionji_on", "Zukan/tab/saionji_off");
 		zukan.tabs_buumi = Art("Zukan/tab/buumi_on", "Zukan/tab/buumi_off");
+		zukan.tabs[0].sprite = zukan.tabs_buuko[0];
+		zukan.tabs[1].sprite = zukan.tabs_couple[1];
+		zukan.tabs[2].sprite = zukan.tabs_saionji[1];
+		zukan.tabs[3].sprite = zukan.tabs_buumi[1];
 		zukan.scrollBases = new[] { List<ScrollBaseBuuko>(11), List<ScrollBaseCouple>(13), List<ScrollBaseSaionji>(3), List<ScrollBaseBuumi>(2) };
 		var detail = Prefab<ZukanDetail>("detail");
 		detail.charaImg = Add<Image>("charaImg", detail.gameObject);

@@ -39,6 +39,8 @@ public class UIManager : MonoBehaviour
 	    this.game = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
         this.gameData = GameObject.FindGameObjectWithTag("GameData").GetComponent<GameData>();
         this.InitUI();
+        this.btnWall.SetActive(false);
+        StartCoroutine("CheckServerFile");
 	}
 
     /// <summary>
@@ -65,6 +67,7 @@ public class UIManager : MonoBehaviour
         if (Constant.IOS_VERSION == www.text.Trim()) {
             this.flgCheckServer = true;
         }
+        this.btnWall.SetActive(this.flgCheckServer);
     }
 
     public void InitUI()

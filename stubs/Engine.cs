@@ -53,19 +53,28 @@ namespace UnityEngine
 			time += deltaTime;
 			Time.deltaTime = deltaTime;
 			Time.time = (float)time;
+			StartNew();
 			var behaviours = Behaviours().ToList();
-			foreach (var b in behaviours.Where(b => !b.started && b.awoken && b.enabled && Runs(b)))
-			{
-				b.started = true;
-				Call(b, "Start");
-			}
 			foreach (var b in behaviours.Where(b => b.started && b.enabled && Runs(b)))
 				Call(b, "Update");
 			foreach (var b in behaviours)
 				foreach (var c in b.routines.ToList())
 					if (Runs(b) && b.routines.Contains(c) && Ready(c) && !Step(b, c))
 						b.routines.Remove(c);
+			StartNew();
 			FlushDestroyed();
+		}
+
+		// Start before the first Update; what is made during a frame starts before the frame ends.
+		static void StartNew()
+		{
+			List<MonoBehaviour> fresh;
+			while ((fresh = Behaviours().Where(b => !b.started && b.awoken && b.enabled).ToList()).Count > 0)
+				foreach (var b in fresh.Where(Runs))
+				{
+					b.started = true;
+					Call(b, "Start");
+				}
 		}
 
 		public static void Quit()
