@@ -26,6 +26,13 @@ public class HartManager : MonoBehaviour {
 		}
 	}
 
+	//エンディングの小さいハート
+	public void InitHart(Vector2 pos){
+		transform.SetParent(GameObject.Find("EndingSet").transform);
+		transform.localPosition = pos;
+		transform.localScale = Vector2.one;
+	}
+
 	public void PointerEnter(){
 		// A heart is collected only while the button or touch is held, so a finger can be dragged
 		// across several hearts.
