@@ -138,13 +138,17 @@ public class Host
 			return;
 		}
 		var line = name + (target.activeInHierarchy ? " active" : " inactive");
-		foreach (var image in new[] { target.GetComponent<Image>() }.Where(i => i != null))
+		var image = target.GetComponent<Image>();
+		if (image != null)
 			line += $" image {image.sprite?.name ?? "none"} {(image.enabled ? "shown" : "hidden")} {image.color}";
-		foreach (var sprite in new[] { target.GetComponent<SpriteRenderer>() }.Where(s => s != null))
+		var sprite = target.GetComponent<SpriteRenderer>();
+		if (sprite != null)
 			line += $" sprite {sprite.sprite?.name ?? "none"} {(sprite.enabled ? "shown" : "hidden")} {sprite.color}";
-		foreach (var text in new[] { target.GetComponent<Text>() }.Where(t => t != null))
-			line += $" text {text.text}";
-		foreach (var slider in new[] { target.GetComponent<Slider>() }.Where(s => s != null))
+		var text = target.GetComponent<Text>();
+		if (text != null)
+			line += " text " + text.text;
+		var slider = target.GetComponent<Slider>();
+		if (slider != null)
 			line += $" value {slider.value}/{slider.maxValue}";
 		Console.WriteLine(line);
 	}

@@ -103,7 +103,6 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -193,7 +192,6 @@ namespace UnityEngine
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag => owner.tag;
 
 		internal override bool Alive => !destroyed && owner.Alive;
 
