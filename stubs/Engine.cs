@@ -59,7 +59,7 @@ namespace UnityEngine
 				Call(b, "Update");
 			foreach (var b in behaviours)
 				foreach (var c in b.routines.ToList())
-					if (Runs(b) && b.routines.Contains(c) && Ready(c) && !Step(b, c))
+					if (Runs(b) && b.routines.Contains(c) && Ready(c) && !Step(c))
 						b.routines.Remove(c);
 			StartNew();
 			FlushDestroyed();
@@ -142,7 +142,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool Step(MonoBehaviour owner, Coroutine c)
+		internal static bool Step(Coroutine c)
 		{
 			bool more;
 			try

@@ -29,14 +29,14 @@ namespace UnityEngine
 		// are pointed at the copies.
 		public static Object Instantiate(Object original)
 		{
-			var source = original as GameObject ?? ((Component)original).gameObject;
+			var source = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			var copy = Clone(source, null, map);
 			copy.name = source.name + "(Clone)";
 			foreach (var pair in map.Where(p => p.Key is Component).ToList())
 				CopyFields((Component)pair.Key, (Component)pair.Value, map);
 			Engine.Awake(copy);
-			return original is GameObject ? copy : map[original];
+			return copy;
 		}
 
 		static GameObject Clone(GameObject source, Transform parent, Dictionary<Object, Object> map)
@@ -117,8 +117,6 @@ namespace UnityEngine
 			foreach (var type in types.Where(t => !typeof(Transform).IsAssignableFrom(t)))
 				AddComponent(type);
 		}
-
-		internal override bool Alive => !destroyed;
 
 		internal Component Add(Type type, bool awake)
 		{
@@ -265,7 +263,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var coroutine = new Coroutine { routine = routine };
-			if (Engine.Step(this, coroutine))
+			if (Engine.Step(coroutine))
 				routines.Add(coroutine);
 			return coroutine;
 		}
