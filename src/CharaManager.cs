@@ -347,8 +347,11 @@ public class CharaManager : MonoBehaviour {
 	private IEnumerator EndTapBooko() {
 		yield return new WaitForSeconds(1f);
 		fukidashi.enabled = false;
-		StartCoroutine ("FufuAnimation");
-		status = STATUS.READY;
+		//レベルアップ中はRESTART_LVUPで戻す
+		if(status == STATUS.TAP){
+			StartCoroutine ("FufuAnimation");
+			status = STATUS.READY;
+		}
 	}
 
 	//LVUPシーン開始
