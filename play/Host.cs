@@ -131,7 +131,7 @@ public class Host
 	// That object, active or not: its sprite, text, value or colour.
 	void Show(string name)
 	{
-		var target = roots.SelectMany(Tree).FirstOrDefault(g => g.name == name);
+		var target = roots.SelectMany(Engine.Tree).FirstOrDefault(g => g.name == name);
 		if (target == null)
 		{
 			Console.WriteLine("no object " + name);
@@ -152,9 +152,6 @@ public class Host
 			line += $" value {slider.value}/{slider.maxValue}";
 		Console.WriteLine(line);
 	}
-
-	static IEnumerable<GameObject> Tree(GameObject g) =>
-		new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(c => Tree(c.gameObject)));
 
 	//---------------- the scene ----------------
 

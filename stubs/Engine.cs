@@ -89,7 +89,7 @@ namespace UnityEngine
 		internal static IEnumerable<MonoBehaviour> Behaviours() =>
 			Live().SelectMany(g => g.components.OfType<MonoBehaviour>().Where(b => !b.destroyed));
 
-		internal static IEnumerable<GameObject> Tree(GameObject g) =>
+		public static IEnumerable<GameObject> Tree(GameObject g) =>
 			new[] { g }.Concat(g.transform.children.SelectMany(c => Tree(c.gameObject)));
 
 		static bool Runs(MonoBehaviour b) => b.Alive && b.gameObject.activeInHierarchy;
