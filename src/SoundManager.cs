@@ -160,7 +160,7 @@ public class SoundManager : MonoBehaviour
         int bgmid = (int)bgmNo;
         // Music plays only while the sound preference is 1, defaulting to on when the key was
         // never saved.
-        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SOUND,(int)1) == (int)1) {
+        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SOUND,1) == 1) {
             //なかったら
             if (0 > bgmid || this.BGM.Length <= bgmid) {
                 return;
@@ -194,7 +194,7 @@ public class SoundManager : MonoBehaviour
     {
         int seid = (int)seNo;
         // Effects obey the SE preference, defaulting to on.
-        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SE,(int)1) == (int)1) {
+        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SE,1) == 1) {
             //なかったら
             if (0 > seid || this.SE.Length <= seid) {
                 return;
@@ -232,7 +232,7 @@ public class SoundManager : MonoBehaviour
     {
         int voiceid = (int)voiceNo;
         // Voices are gated by the SE preference, not a separate voice setting.
-        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SE,(int)1) == (int)1) {
+        if (PlayerPrefs.GetInt(Constant.PLAYERPREFS_SE,1) == 1) {
             //なかったら
             if (0 > voiceid || this.Voice.Length <= voiceid) {
                 return;

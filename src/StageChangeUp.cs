@@ -39,9 +39,9 @@ public class StageChangeUp : MonoBehaviour
         this.gameData.Save();
 
         Hashtable filterHash = new Hashtable();
-        filterHash.Add("from", (float)0.0);
-        filterHash.Add("to", (float)0.8);
-        filterHash.Add("time", (float)1.0);
+        filterHash.Add("from", 0.0f);
+        filterHash.Add("to", 0.8f);
+        filterHash.Add("time", 1.0f);
         filterHash.Add("onupdate", "FadeFilter");
         iTween.ValueTo(gameObject,filterHash);
 
@@ -53,9 +53,9 @@ public class StageChangeUp : MonoBehaviour
         //少し待つ
         yield return new WaitForSeconds(2);
         filterHash = new Hashtable();
-        filterHash.Add("from", (float)0.8);
-        filterHash.Add("to", (float)1.0);
-        filterHash.Add("time", (float)1.0);
+        filterHash.Add("from", 0.8f);
+        filterHash.Add("to", 1.0f);
+        filterHash.Add("time", 1.0f);
         filterHash.Add("onupdate", "FadeFilter");
         iTween.ValueTo(gameObject,filterHash);
 
@@ -73,9 +73,9 @@ public class StageChangeUp : MonoBehaviour
 
         //フェードフィルター
         filterHash = new Hashtable();
-        filterHash.Add("from", (float)1.0);
-        filterHash.Add("to", (float)0.0);
-        filterHash.Add("time", (float)1.0);
+        filterHash.Add("from", 1.0f);
+        filterHash.Add("to", 0.0f);
+        filterHash.Add("time", 1.0f);
         filterHash.Add("onupdate", "FadeFilter");
         iTween.ValueTo(gameObject,filterHash);
 

@@ -162,8 +162,8 @@ public class UIManager : MonoBehaviour
         if (GameObject.Find ("lvupFilter")) {
             //画面が暗る
             Hashtable hash = new Hashtable();
-            hash.Add("from", (float)0.0);
-            hash.Add("to", (float)1.0);
+            hash.Add("from", 0.0f);
+            hash.Add("to", 1.0f);
             hash.Add("time", Constant.FADE_OUT_TIME);
             hash.Add("onupdate", "FadeoutWithLVUP");
             iTween.ValueTo(gameObject,hash);
@@ -186,15 +186,15 @@ public class UIManager : MonoBehaviour
         GameObject.Find ("chara").transform.localPosition = new Vector2 (-120, 276f);
         GameObject.Find ("chara_img").transform.localScale = new Vector2 (-130, 130);
         // Sorting order 2000 draws the hero above the filter; reset to 700 at the end.
-        GameObject.Find ("chara_img").GetComponent<SpriteRenderer> ().sortingOrder = (int)2000;
+        GameObject.Find ("chara_img").GetComponent<SpriteRenderer> ().sortingOrder = 2000;
 
         //少し待つ
         yield return new WaitForSeconds(1);
 
         //画面が少し明るい
         Hashtable inhash = new Hashtable();
-        inhash.Add("from", (float)1.0);
-        inhash.Add("to", (float)0.7);
+        inhash.Add("from", 1.0f);
+        inhash.Add("to", 0.7f);
         inhash.Add("time", Constant.FADE_OUT_TIME*0.7f);
         inhash.Add("onupdate", "FadeoutWithLVUP");
         iTween.ValueTo(gameObject, inhash);
@@ -214,9 +214,9 @@ public class UIManager : MonoBehaviour
 
         //きらきら
         Hashtable pumiScaleHash = new Hashtable();
-        pumiScaleHash.Add("y", (float)130);
-        pumiScaleHash.Add("x", (float)130);
-        pumiScaleHash.Add("time", (float)3);
+        pumiScaleHash.Add("y", 130f);
+        pumiScaleHash.Add("x", 130f);
+        pumiScaleHash.Add("time", 3f);
         pumiScaleHash.Add("easetype", iTween.EaseType.linear);
         iTween.ScaleTo (lvupPumi, pumiScaleHash);
 
@@ -224,7 +224,7 @@ public class UIManager : MonoBehaviour
         //プーミーとびあがる
         Hashtable pumiMoveHash = new Hashtable();
         pumiMoveHash.Add("path", iTweenPath.GetPath("PuumiPath"));
-        pumiMoveHash.Add("time", (float)3);
+        pumiMoveHash.Add("time", 3f);
         pumiMoveHash.Add("easetype", iTween.EaseType.linear);
         iTween.MoveTo (lvupPumi, pumiMoveHash);
 
@@ -241,17 +241,17 @@ public class UIManager : MonoBehaviour
 
         //光がでてくる
         Hashtable lightHash = new Hashtable();
-        lightHash.Add("from", (float)0.0);
-        lightHash.Add("to", (float)1.0);
-        lightHash.Add("time", (float)1.0);
+        lightHash.Add("from", 0.0f);
+        lightHash.Add("to", 1.0f);
+        lightHash.Add("time", 1.0f);
         lightHash.Add("onupdate", "FadeInLight");
         iTween.ValueTo(gameObject,lightHash);
 
         //薔薇がでてくる
         Hashtable roseHash = new Hashtable();
-        roseHash.Add("from", (float)0.0);
-        roseHash.Add("to", (float)1.0);
-        roseHash.Add("time", (float)0.3);
+        roseHash.Add("from", 0.0f);
+        roseHash.Add("to", 1.0f);
+        roseHash.Add("time", 0.3f);
         roseHash.Add("onupdate", "FadeInRose");
         iTween.ValueTo(gameObject,roseHash);
 
@@ -259,11 +259,11 @@ public class UIManager : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         //最終フィルター
-        GameObject.Find ("lvupFilterSprite").GetComponent<SpriteRenderer>().sortingOrder = (int)2500;
+        GameObject.Find ("lvupFilterSprite").GetComponent<SpriteRenderer>().sortingOrder = 2500;
         Hashtable bgHash = new Hashtable();
-        bgHash.Add("from", (float)0.0);
-        bgHash.Add("to", (float)1.0);
-        bgHash.Add("time", (float)1.0);
+        bgHash.Add("from", 0.0f);
+        bgHash.Add("to", 1.0f);
+        bgHash.Add("time", 1.0f);
         bgHash.Add("onupdate", "FadeOutWhiteWithLVUP");
         iTween.ValueTo(gameObject,bgHash);
 
@@ -293,9 +293,9 @@ public class UIManager : MonoBehaviour
 
         //もとに戻る
         bgHash = new Hashtable();
-        bgHash.Add("from", (float)1.0);
-        bgHash.Add("to", (float)0.0);
-        bgHash.Add("time", (float)0.5);
+        bgHash.Add("from", 1.0f);
+        bgHash.Add("to", 0.0f);
+        bgHash.Add("time", 0.5f);
         bgHash.Add("onupdate", "FadeOutWhiteWithLVUP");
         iTween.ValueTo(gameObject,bgHash);
 
@@ -322,7 +322,7 @@ public class UIManager : MonoBehaviour
             SoundManager.Instance.PlayBGM(SoundManager.ENUM_BGM.MAIN_BGM,0.6f,true);
         }
 
-        GameObject.Find ("chara_img").GetComponent<SpriteRenderer> ().sortingOrder = (int)700;
+        GameObject.Find ("chara_img").GetComponent<SpriteRenderer> ().sortingOrder = 700;
         // Destroying the set lets AddExp start the next level-up.
         Destroy (lvUpSet);
 
