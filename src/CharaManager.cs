@@ -59,7 +59,7 @@ public class CharaManager : MonoBehaviour {
 		//Canvas描画順を設定
 		charaimg.sortingOrder = Mathf.FloorToInt(gameObject.transform.localPosition.y);
 
-		charaimg.gameObject.transform.localScale = new Vector3(130,130,130);
+		charaimg.gameObject.transform.localScale = new Vector3(Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 
 		StartCoroutine ("FufuAnimation");
 	}
@@ -97,9 +97,9 @@ public class CharaManager : MonoBehaviour {
 		float toY = UnityEngine.Random.Range(Constant.MOVE_RANGE_HEIGHT[0],Constant.MOVE_RANGE_HEIGHT[1]);
 		
 		if(toX > gameObject.transform.localPosition.x){
-			charaimg.gameObject.transform.localScale = new Vector3(130,130,130);
+			charaimg.gameObject.transform.localScale = new Vector3(Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		}else{
-			charaimg.gameObject.transform.localScale = new Vector3(-130,130,130);
+			charaimg.gameObject.transform.localScale = new Vector3(-Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		}
 		
 		Hashtable hash = new Hashtable();
@@ -181,9 +181,9 @@ public class CharaManager : MonoBehaviour {
 		status = STATUS.ATTACK;
 
 		if(targetObj.transform.localPosition.x > gameObject.transform.localPosition.x){
-			charaimg.gameObject.transform.localScale = new Vector3(130,130,130);
+			charaimg.gameObject.transform.localScale = new Vector3(Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		}else{
-			charaimg.gameObject.transform.localScale = new Vector3(-130,130,130);
+			charaimg.gameObject.transform.localScale = new Vector3(-Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		}
 
 		Hashtable hash = new Hashtable();

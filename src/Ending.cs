@@ -162,7 +162,7 @@ public class Ending : MonoBehaviour {
 		buuko.transform.localPosition = new Vector2(0f,360);
 		// The negative x scale mirrors the sprite; sorting order 2000 keeps it above the filters
 		// during the ending, and both continue paths set it back to 700.
-		GameObject.Find("chara_img").transform.localScale = new Vector2(-130,130);
+		GameObject.Find("chara_img").transform.localScale = new Vector2(-Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		GameObject.Find("chara_img").GetComponent<SpriteRenderer>().sortingOrder = 2000;
 		
 		puumi.SetActive(true);
@@ -259,7 +259,7 @@ public class Ending : MonoBehaviour {
 		//カラーをブコに戻す
 		iTween.Stop(buuko);
 		buuko.transform.localPosition = new Vector2(0f,360);
-		GameObject.Find("chara_img").transform.localScale = new Vector2(-130,130);
+		GameObject.Find("chara_img").transform.localScale = new Vector2(-Constant.IMAGE_BUUKO_SIZE,Constant.IMAGE_BUUKO_SIZE);
 		GameObject.Find("chara_img").GetComponent<SpriteRenderer>().sortingOrder = 2000;
 		
 		//プーミをブーミに変える

@@ -21,7 +21,7 @@ public class SaveData
 		unlockBuumis = new bool[]{true , false};
 		unlockEndings = new bool[3];
 		reviewed = false;
-		countItemInGame = 7;
+		countItemInGame = Constant.BASE_ITEMS_IN_STAGE;
 		lastFeverTime = new System.DateTime(2015,1,1);
 		feverEndTime = new System.DateTime(2015,1,1);
 		lastPlayTime = DateTime.Now;

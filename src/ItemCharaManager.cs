@@ -138,15 +138,15 @@ public class ItemCharaManager : MonoBehaviour
 		float x = Random.Range(Constant.MOVE_RANGE_WIDTH[0] , Constant.MOVE_RANGE_WIDTH[1]);
 		float y = Random.Range(Constant.MOVE_RANGE_HEIGHT[0] , Constant.MOVE_RANGE_HEIGHT[1]);
 
-		// The sprite faces left by default, so x scale -150 mirrors it when moving right. The
-		// magnitude 150 matches IMAGE_SIZE.
+		// The sprite faces left by default, so a negative x scale mirrors it when moving
+		// right.
 		if(x > this.gameObject.transform.localPosition.x)
 		{
-			itemSprite.transform.localScale = new Vector3(-150 , 150 , 150);
+			itemSprite.transform.localScale = new Vector3(-Constant.IMAGE_SIZE , Constant.IMAGE_SIZE , Constant.IMAGE_SIZE);
 		}
 		else
 		{
-			itemSprite.transform.localScale = new Vector3(150 , 150 , 150);
+			itemSprite.transform.localScale = new Vector3(Constant.IMAGE_SIZE , Constant.IMAGE_SIZE , Constant.IMAGE_SIZE);
 		}
 		
 		Hashtable param = new Hashtable();

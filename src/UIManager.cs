@@ -184,7 +184,7 @@ public class UIManager : MonoBehaviour
         GameObject.Find ("chara").SendMessage ("STOP_LVUP");
         iTween.Stop (GameObject.Find ("chara"));
         GameObject.Find ("chara").transform.localPosition = new Vector2 (-120, 276f);
-        GameObject.Find ("chara_img").transform.localScale = new Vector2 (-130, 130);
+        GameObject.Find ("chara_img").transform.localScale = new Vector2 (-Constant.IMAGE_BUUKO_SIZE, Constant.IMAGE_BUUKO_SIZE);
         // Sorting order 2000 draws the hero above the filter; reset to 700 at the end.
         GameObject.Find ("chara_img").GetComponent<SpriteRenderer> ().sortingOrder = 2000;
 
