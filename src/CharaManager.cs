@@ -202,8 +202,7 @@ public class CharaManager : MonoBehaviour {
 
 	//攻撃の処理
 	private void AttackItem(GameObject targetObj){
-		Sprite sp = sprite_Attack;
-		charaimg.sprite = sp;
+		charaimg.sprite = sprite_Attack;
 
 		SoundManager.Instance.PlaySE(SoundManager.ENUM_SE.ATTACK_STAGE1, 1.0f);
 
@@ -230,8 +229,7 @@ public class CharaManager : MonoBehaviour {
 		}
 
 		status = STATUS.READY;
-		Sprite sp = sprite_Taiki1;
-		charaimg.sprite = sp;
+		charaimg.sprite = sprite_Taiki1;
 	}
 
 	//フレーム毎の処理

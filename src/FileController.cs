@@ -7,10 +7,6 @@ using System.Xml.Serialization;
 
 public class FileController : MonoBehaviour
 {
-	public FileController()
-	{
-	}
-
 	/// <summary>
 	/// The object is XML-serialized and Base64-encoded so it fits in a PlayerPrefs string. Only a
 	/// PlayerPrefsException, for example a full store, gives false.
@@ -77,12 +73,6 @@ public class FileController : MonoBehaviour
 	//セーブデータ呼ぶ
 	public SaveData load()
 	{
-		SaveData returnData = FileController.Load<SaveData>("Koipuu");
-			
-		if(returnData != null)
-		{
-			return returnData;
-		}
-		return null;
+		return FileController.Load<SaveData>("Koipuu");
 	}
 }
