@@ -236,8 +236,8 @@ public class CharaManager : MonoBehaviour {
 	private void SubmitProc(){
 		//キャラ動かしてみる
 		if(status == STATUS.READY){
-			// Random.Range with ints excludes the upper bound, so the roll is 0..100; with a
-			// probability of 30, rolls 0..29 walk, about 30 in 101.
+			// Random.Range with ints excludes the upper bound, so the roll is 0..100; rolls below
+			// CHARA_MOVE_PROBABILITY walk.
 			if(UnityEngine.Random.Range(0,101) < Constant.CHARA_MOVE_PROBABILITY) {
 				Walk();
 			}else{
