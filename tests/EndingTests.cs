@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7: the ending of each round, continue and end.
+// The ending of each round, continue and end.
 public class EndingTests
 {
 	// A game at lv 9 one heart from full exp, after that heart.
@@ -29,7 +29,7 @@ public class EndingTests
 		GameObject.Find("EndingSet").transform.Cast<Transform>().Any(t => t.GetComponent<HartManager>() != null);
 
 	[Fact]
-	public void Job7_EndingOfRoundZeroContinuesToTheNextRound()
+	public void EndingOfRoundZeroContinuesToTheNextRound()
 	{
 		var game = AtTheEnding(0);
 		Assert.NotNull(GameObject.Find("EndingSet"));

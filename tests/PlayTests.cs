@@ -4,11 +4,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3, 4, 5, 6 and 8: tap a couple, collect hearts, level up, stage change, tap the heroine.
+// Tap a couple, collect hearts, level up, stage change, tap the heroine.
 public class PlayTests
 {
 	[Fact]
-	public void Job3_TappedCoupleSplitsUnlocksAndLeavesAHeart()
+	public void TappedCoupleSplitsUnlocksAndLeavesAHeart()
 	{
 		var game = new Game();
 		game.Run("click TodayFirstWindow(Clone) CloseWindow");
@@ -27,7 +27,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void Job4_DragCollectsEveryHeart()
+	public void DragCollectsEveryHeart()
 	{
 		var game = new Game();
 		game.TapCouple();
@@ -45,7 +45,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void Job5_LevelUpCutSceneGivesTheNextLevel()
+	public void LevelUpCutSceneGivesTheNextLevel()
 	{
 		var game = new Game();
 		game.Data.exp = 75;
@@ -70,7 +70,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void Job6_StageChangesOnTheFourthHeartAfterALevelUp()
+	public void StageChangesOnTheFourthHeartAfterALevelUp()
 	{
 		var game = new Game();
 		game.Data.lv = 1;
@@ -88,7 +88,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void Job8_TappedHeroineSpeaksForASecond()
+	public void TappedHeroineSpeaksForASecond()
 	{
 		var game = new Game();
 		game.Run("click TodayFirstWindow(Clone) CloseWindow");

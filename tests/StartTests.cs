@@ -4,11 +4,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1, 2, 12, 14, 15 and 16: start, couples, daily notice, save, sound, quit.
+// Start, couples, daily notice, save, sound, quit.
 public class StartTests
 {
 	[Fact]
-	public void Job1_StartShowsTheFreshGame()
+	public void StartShowsTheFreshGame()
 	{
 		var game = new Game();
 		Assert.Contains("ad: banner", game.Output);
@@ -46,7 +46,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job2_CouplesWanderAndPopFromTheStageTable()
+	public void CouplesWanderAndPopFromTheStageTable()
 	{
 		var game = new Game();
 		game.Run("wait 11");
@@ -69,7 +69,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job12_DailyNoticeBlocksTapsUntilClosed()
+	public void DailyNoticeBlocksTapsUntilClosed()
 	{
 		var game = new Game();
 		Assert.Contains("refused", game.Run("click UI TapZukanButton"));
@@ -82,7 +82,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job14_ProgressSurvivesARestart()
+	public void ProgressSurvivesARestart()
 	{
 		var game = new Game();
 		game.TapCouple();
@@ -99,7 +99,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job15_SoundPlaysAtMostSixteenEffectsAtOnce()
+	public void SoundPlaysAtMostSixteenEffectsAtOnce()
 	{
 		var game = new Game();
 		int start = game.Output.Length;
@@ -119,7 +119,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void Job16_QuitFinishesTheAdUnits()
+	public void QuitFinishesTheAdUnits()
 	{
 		var game = new Game();
 		var printed = game.Run("quit");

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9, 10, 11 and 13: picture book, options, fever, wall ad.
+// Picture book, options, fever, wall ad.
 public class WindowTests
 {
 	static Game Opened()
@@ -20,7 +20,7 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void Job9_PictureBookListsDetailsAndShares()
+	public void PictureBookListsDetailsAndShares()
 	{
 		var game = Opened();
 		game.Run("click UI TapZukanButton");
@@ -83,7 +83,7 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void Job10_OptionsSwitchMusicAndEffects()
+	public void OptionsSwitchMusicAndEffects()
 	{
 		var game = Opened();
 		game.Run("click UI TapOptionButton");
@@ -122,7 +122,7 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void Job11_FeverMakesCouplesPopFasterForItsTime()
+	public void FeverMakesCouplesPopFasterForItsTime()
 	{
 		var game = Opened();
 		Assert.True(game.UI.clover.enabled);
@@ -196,7 +196,7 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void Job13_WallButtonShowsForThisVersionAndCallsThePlugin()
+	public void WallButtonShowsForThisVersionAndCallsThePlugin()
 	{
 		var game = new Game(Serve(" 1.0\n"));
 		Assert.False(game.UI.btnWall.activeSelf);
